@@ -111,14 +111,15 @@ public class Host : MarshalByRefObject
         return a;
     }
 
-    // 页面上次 GET 得到的隐藏字段（__VIEWSTATE、__EVENTVALIDATION 等）
-    public List<string> HiddenFields(string page)
+    // 页面上次得到的隐藏字段（__VIEWSTATE、__EVENTVALIDATION 等），测试自己给的除外
+    public List<string> HiddenFields(string page, string[] except)
     {
         List<string> fields = new List<string>();
         string html;
         if (!lastPage.TryGetValue(page, out html)) return fields;
         foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(__[A-Z]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
         {
+            if (Array.IndexOf(except, m.Groups[1].Value) >= 0) continue;
             fields.Add(m.Groups[1].Value);
             fields.Add(HttpUtility.HtmlDecode(m.Groups[2].Value));
         }
@@ -180,10 +181,10 @@ public static class Site
         return Host.Page(page, query, null, null);
     }
 
-    // 回发：带上次 GET 的 __VIEWSTATE、__EVENTVALIDATION，再加表单字段（名, 值, 名, 值 …）和按钮名
+    // 回发：带上次得到的 __VIEWSTATE、__EVENTVALIDATION，再加表单字段（名, 值, 名, 值 …）和按钮名
     public static Answer Post(string page, string query, params string[] fields)
     {
-        List<string> all = Host.HiddenFields(page);
+        List<string> all = Host.HiddenFields(page, fields);
         all.AddRange(fields);
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < all.Count; i += 2)
@@ -194,7 +195,7 @@ public static class Site
     // 带文件的回发（multipart/form-data）
     public static Answer Upload(string page, string query, string fileField, string fileName, byte[] file, params string[] fields)
     {
-        List<string> all = Host.HiddenFields(page);
+        List<string> all = Host.HiddenFields(page, fields);
         all.AddRange(fields);
         string b = "----test" + Guid.NewGuid().ToString("N");
         MemoryStream ms = new MemoryStream();
