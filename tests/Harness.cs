@@ -28,7 +28,7 @@ public class Answer
 // 应用程序域里的一次请求：GET，或带表单的 POST
 public class TestRequest : SimpleWorkerRequest
 {
-    readonly string verb, contentType;
+    readonly string page, verb, contentType;
     readonly byte[] body;
     public readonly MemoryStream Output = new MemoryStream();
     public readonly ManualResetEvent Done = new ManualResetEvent(false);
@@ -36,6 +36,7 @@ public class TestRequest : SimpleWorkerRequest
     public TestRequest(string page, string query, byte[] body, string contentType)
         : base(page, query, TextWriter.Null)
     {
+        this.page = "/" + page;
         this.body = body;
         this.contentType = contentType;
         verb = body == null ? "GET" : "POST";
@@ -45,6 +46,11 @@ public class TestRequest : SimpleWorkerRequest
     public override byte[] GetPreloadedEntityBody() { return body; }
     public override bool IsEntireEntityBodyIsPreloaded() { return true; }
     public override string GetServerName() { return "localhost"; }
+    // Mono 的 SimpleWorkerRequest 把第一个 / 之后当作 PathInfo，这里给出页面的完整路径
+    public override string GetUriPath() { return page; }
+    public override string GetFilePath() { return page; }
+    public override string GetPathInfo() { return ""; }
+    public override string GetFilePathTranslated() { return HttpRuntime.AppDomainAppPath + page.Substring(1); }
 
     public override string GetKnownRequestHeader(int index)
     {
