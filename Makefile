@@ -1,5 +1,7 @@
 # 构建替代品和测试；make test 跑全部测试；make run 在 http://localhost/ 上运行网站
 SHELL = /bin/bash
+# 模板以 Encoding.Default 读取：在 Mono 上要 UTF-8 的 locale
+export LANG = C.UTF-8
 MCS = mcs -nologo -debug
 SQLSERVER = stubs/sqlserver/bin/sqlserver.exe
 FCKEDITOR = src/bin/FredCK.FCKeditorV2.dll

@@ -135,6 +135,10 @@ INSERT INTO [new_class] ([class], [class1]) VALUES (N'新闻动态', 1);
 INSERT INTO [new_class] ([class], [class1]) VALUES (N'通知公告', 1);
 GO
 
+-- One approved article: the home page shows the first approved article.
+INSERT INTO [article] ([titlenew], [nr], [classid0], [classid], [shenghe]) VALUES (N'网站开通', N'<p>欢迎访问本站。</p>', 1, 3, 1);
+GO
+
 -- Product categories 1 and 2, top level.
 INSERT INTO [webpage_proclass] ([class], [classid1], [classid2]) VALUES (N'产品中心', 0, 0);
 INSERT INTO [webpage_proclass] ([class], [classid1], [classid2]) VALUES (N'最新产品', 0, 0);
