@@ -264,7 +264,7 @@ public partial class news_pagelist : System.Web.UI.Page
         curpage = Convert.ToInt32(pagestr);
         if (curpage > 0)
         {
-            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, 20, "pic=" + callrequset("pic") + "&bigid=" + bigid + "") + "</td></tr>";
+            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, 20, "pic=" + callrequset("pic") + "&bigid=" + bigid + "&classid=" + xcid + "&ncid=" + zlbid) + "</td></tr>";
 
 
 

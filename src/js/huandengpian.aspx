@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="huandengpian.aspx.cs" Inherits="js_huandengpian" %>
