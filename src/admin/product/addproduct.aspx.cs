@@ -202,7 +202,7 @@ else
                 time = System.DateTime.Now;
                 fileName = time.ToString("yyyyMMddHHmmss") + qnstr.ToString() + "." + fileType.ToString();
 
-                FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "\\" + fileName);
+                FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "/" + fileName);
 
             }
             else

@@ -181,7 +181,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
         }
         else if (Content.Value.Trim() == "")
         {
-            Response.Write("<script language=javascript>alert('产品价格必须为数字！')</script>");
+            Response.Write("<script language=javascript>alert('请填写产品内容！')</script>");
         }
         else
         {
