@@ -54,7 +54,6 @@ public partial class admin_addnews : System.Web.UI.Page
             ClassId.DataBind();
         }
 
-        ClassId.DataBind();
         SqlDataSource2.SelectCommand = "SELECT [id], [class] FROM [new_class] where class1=" + ClassId.SelectedValue + "  ORDER BY [id]";
         ClassId1.DataBind();
     }
@@ -82,7 +81,7 @@ public partial class admin_addnews : System.Web.UI.Page
             {
 
 
-                FileUpload1.SaveAs(Server.MapPath("/upfile") + "\\" + Guid1);
+                FileUpload1.SaveAs(Server.MapPath("/upfile") + "/" + Guid1);
                 pic.Text = "/upfile/" + Guid1;
                 Image1.ImageUrl = "/upfile/" + Guid1;
             }

@@ -86,7 +86,7 @@ public partial class admin_editnews : System.Web.UI.Page
         else if (kzm == "gif" || kzm == "jpg" || kzm == "bmp" || kzm == "png")
         {
 
-            FileUpload1.SaveAs(Server.MapPath("/upfile") + "\\" + strRandom);
+            FileUpload1.SaveAs(Server.MapPath("/upfile") + "/" + strRandom);
             pic.Text = "/upfile/" + strRandom;
             Image1.ImageUrl = "/upfile/" + strRandom;   
         }

@@ -35,7 +35,7 @@ public partial class admin_newslist : System.Web.UI.Page
         }
         //获取明细管理
         listdate1.SelectCommand = "SELECT [id], [titlenew], [classid], [nr], [pic], [hot], [zuozhe], [tuijian], [shenghe], [titlecolor], [Nkey], [laiyuan] FROM [article] where 1=1 and " + x + " ORDER BY [id] DESC";
-        listdate1.DeleteCommand = "Delete from new_class where ID=@ID";
+        listdate1.DeleteCommand = "Delete from article where ID=@ID";
         listdate1.UpdateCommand = "UPDATE dbo.article SET hot = @hot,zuozhe=@zuozhe,tuijian=@tuijian,shenghe=@shenghe,titlecolor=@titlecolor,Nkey=@Nkey,laiyuan=@laiyuan WHERE (id = @id)";
     }
 

@@ -71,7 +71,7 @@ public partial class admin_uploadfilepic : System.Web.UI.Page
                 Random rd = new Random(DateTime.Now.Millisecond);
                 int x = rd.Next(1, 999) + 1000;
                 strfile = DateTime.Now.ToString("yyyyMMddHHmmss") + x.ToString() + "." + FileExtension.ToLower();
-                FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "\\" + strfile);
+                FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "/" + strfile);
                 filePath = "/upfile/pro/" + callrequset("path") + "/" + strfile;
                 Response.Write(filePath + " 文件上传成功！<a href=\"" + Request.ServerVariables["URL"].ToString() + "\">重新上传文件</a>");
                 Response.Write("<script>window.opener.document." + f + "." + f1 + ".value='" + filePath + "';</script>");
