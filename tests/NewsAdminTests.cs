@@ -68,25 +68,30 @@ public class NewsAdminTests
     {
         Site.Login();
         string[] c = Category();
-        string title = U("新文章");
+        string title = U("新文章"), small2 = U("小类");
+        Site.Execute("insert into new_class(class,class1) values ('" + small2 + "'," + c[0] + ")");
+        string c2 = Id("select id from new_class where class='" + small2 + "'");
         Answer a = Site.Get("admin/addnews.aspx");
         StringAssert.Contains("<option value=\"" + c[0] + "\">", a.Text);
         // 换大类，小类跟着换
         a = Site.Post("admin/addnews.aspx", "", "__EVENTTARGET", "ClassId", "ClassId", c[0]);
         StringAssert.Contains("<option value=\"" + c[1] + "\">" + c[2] + "</option>", a.Text);
+        StringAssert.Contains("<option value=\"" + c2 + "\">" + small2 + "</option>", a.Text);
 
-        a = Site.Upload("admin/addnews.aspx", "", "FileUpload1", "p.gif", Gif, "ClassId", c[0], "ClassId1", c[1], "Button1", "上传");
+        // 选第二个小类再上传：页面仍选着它，保存时浏览器发回它
+        a = Site.Upload("admin/addnews.aspx", "", "FileUpload1", "p.gif", Gif, "ClassId", c[0], "ClassId1", c2, "Button1", "上传");
+        StringAssert.Contains("<option selected=\"selected\" value=\"" + c2 + "\">", a.Text);
         string pic = Regex.Match(a.Text, "/upfile/\\d{14}p\\.gif").Value;
         Assert.IsTrue(File.Exists(Site.Copy + pic), pic);
         StringAssert.Contains("<img id=\"Image1\" src=\"" + pic + "\"", a.Text);
 
         a = Site.Post("admin/addnews.aspx", "", "Title", title, "Nkey", "关键", "pic", pic, "zuozhe", "作者", "laiyuan", "来源",
-            "Content", "<p>正文</p>", "ClassId", c[0], "ClassId1", c[1], "titlecolor", "#FF0000", "shenghe", "on", "Button2", "保存");
+            "Content", "<p>正文</p>", "ClassId", c[0], "ClassId1", c2, "titlecolor", "#FF0000", "shenghe", "on", "Button2", "保存");
         StringAssert.EndsWith("addnews.aspx", a.Location);
         DataRow r = Site.Query("select * from article where titlenew='" + title + "'").Rows[0];
         Assert.AreEqual(new object[] { "<p>正文</p>", pic, "作者", "来源", "#FF0000", true, false },
             new object[] { r["nr"], r["pic"], r["zuozhe"], r["laiyuan"], r["titlecolor"], r["shenghe"], r["tuijian"] });
-        Assert.AreEqual(c[0] + "/" + c[1], r["classid0"] + "/" + r["classid"]);
+        Assert.AreEqual(c[0] + "/" + c2, r["classid0"] + "/" + r["classid"]);
     }
 
     [Test]

@@ -19,7 +19,7 @@
                     <asp:ListItem Value="#000000">黑色</asp:ListItem>
                 </asp:DropDownList></td></tr>
             <tr><td>分类：</td><td>
-                <asp:DropDownList ID="ClassId" runat="server" DataSourceID="SqlDataSource1" DataTextField="class" DataValueField="id" AutoPostBack="true" />
+                <asp:DropDownList ID="ClassId" runat="server" DataSourceID="SqlDataSource1" DataTextField="class" DataValueField="id" AutoPostBack="true" OnSelectedIndexChanged="ClassId_SelectedIndexChanged" />
                 <asp:DropDownList ID="ClassId1" runat="server" DataSourceID="SqlDataSource2" DataTextField="class" DataValueField="id" />
                 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:ConnectionString %>" SelectCommand="SELECT [id], [class] FROM [new_class] where class1=0 ORDER BY [id]" />
                 <asp:SqlDataSource ID="SqlDataSource2" runat="server" ConnectionString="<%$ ConnectionStrings:ConnectionString %>" />

@@ -52,8 +52,13 @@ public partial class admin_addnews : System.Web.UI.Page
         {
             SqlDataSource1.SelectCommand = "SELECT [id], [class] FROM [new_class] where class1=0 ORDER BY [id]";
             ClassId.DataBind();
+            SqlDataSource2.SelectCommand = "SELECT [id], [class] FROM [new_class] where class1=" + ClassId.SelectedValue + "  ORDER BY [id]";
+            ClassId1.DataBind();
         }
+    }
 
+    protected void ClassId_SelectedIndexChanged(object sender, EventArgs e)
+    {
         SqlDataSource2.SelectCommand = "SELECT [id], [class] FROM [new_class] where class1=" + ClassId.SelectedValue + "  ORDER BY [id]";
         ClassId1.DataBind();
     }
