@@ -142,8 +142,11 @@ public class ProductAdminTests
         Site.Login();
         int parent = NewTop(Uniq("大类")), child = NewChild(parent, Uniq("小类"));
         string name = Uniq("产品"), changed = Uniq("新名");
-        int id = NewProduct(1, 0, name, "30", "旧描述");
+        int id = NewProduct(parent, child, name, "30", "旧描述");
         Answer a = Site.Get(Edit, "id=" + id);
+        // 小类列表是产品自己大类的小类，选着产品的小类
+        StringAssert.Contains("<option selected=\"selected\" value=\"" + parent + "\">", a.Text);
+        StringAssert.Contains("<option selected=\"selected\" value=\"" + child + "\">", a.Text);
         StringAssert.StartsWith(SiteTests.Expired, a.Text);
         StringAssert.Contains("value=\"" + name + "\"", a.Text);
         StringAssert.Contains("value=\"30\"", a.Text);

@@ -69,6 +69,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
             int count = dt.Rows.Count;
             if (count > 0)
             {
+                BindParent(dt.Rows[0]["classid1"].ToString());
                 dListParent.SelectedValue = dt.Rows[0]["classid1"].ToString();
                 dListChild.SelectedValue = dt.Rows[0]["classid2"].ToString();//代码分割线****************************************************************
                 proname.Text = dt.Rows[0]["proname"].ToString();
