@@ -120,10 +120,12 @@ public class PublicTests
     [Test]
     public void ProductViewShowsItAndCountsTheHit()
     {
-        string name = U("查看产品");
-        string id = Product(name, "1", "2", 1);
+        string name = U("查看产品"), cls = U("子类");
+        Site.Execute("insert into webpage_proclass(class,classid1,classid2) values ('" + cls + "',1,0)");
+        string id = Product(name, "1", Id("select id from webpage_proclass where class='" + cls + "'"), 1);
         string t = Page("product/viewpro.aspx", "id=" + id);
         StringAssert.Contains("<h2>" + name + "</h2>", t);
+        StringAssert.Contains("产品中心</a> &gt; " + cls + "</p>", t);
         StringAssert.Contains("价格：88", t);
         StringAssert.Contains("规格：规格" + name, t);
         StringAssert.Contains("描述" + name, t);

@@ -186,7 +186,7 @@ public partial class product_viewpro : System.Web.UI.Page
                 string leftproclass = news1.readjbxx(" - 产品信息", "product/left.html");
                 //绑定架构
                 string class1 = news1.readdb("class", "webpage_proclass", "id=1");
-                string classid1 = callrequset("id");
+                string classid1 = dt.Rows[0]["classid2"].ToString();
                 if (IsNumeric(classid1) == false)
                 {
                     classid1 = "2";
