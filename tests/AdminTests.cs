@@ -164,6 +164,8 @@ public class AdminTests
         Site.Host.NewSession();
         foreach (string p in new[] { "deladminset", "setup_1", "newssec" })
             StringAssert.Contains(NoLogin, Site.Get("admin/" + p + ".aspx").Text, p);
+        // 在服务器上一样：提示后结束，不再跑帐号列表
+        StringAssert.StartsWith("<script language=javascript>alert('" + NoLogin, Site.Host.Run("admin/adminset.aspx", ""));
     }
 
     [Test]
