@@ -91,7 +91,7 @@ public class AdminTests
         string name = Unique("acc");
         Answer a = Site.Post("admin/adminset.aspx", "", "master1", name, "password", "pw1", "password1", "pw1",
             "wenti", "问题", "daan", "答案", "Button1", "添加");
-        StringAssert.EndsWith("adminset.aspx", a.Location);  // 添加成功后转回本页
+        StringAssert.Contains("alert('添加成功！');window.location.href='adminset.aspx'", a.Text);  // 提示后转回本页
         Assert.AreEqual("pw1", Site.Scalar("SELECT password FROM [admin] WHERE admin = '" + name + "'"));
         a = Site.Post("admin/adminset.aspx", "", "master1", "admin", "password", "x", "password1", "x", "Button1", "添加");
         StringAssert.Contains("对不起,您输入的名字已经存在！", a.Text);
@@ -164,8 +164,9 @@ public class AdminTests
         Site.Host.NewSession();
         foreach (string p in new[] { "deladminset", "setup_1", "newssec" })
             StringAssert.Contains(NoLogin, Site.Get("admin/" + p + ".aspx").Text, p);
-        // 在服务器上一样：提示后结束，不再跑帐号列表
-        StringAssert.StartsWith("<script language=javascript>alert('" + NoLogin, Site.Host.Run("admin/adminset.aspx", ""));
+        // 在服务器上一样：提示后结束，页面和回发不再往下跑
+        foreach (string p in new[] { "adminset", "deladminset", "setup_1", "newssec" })
+            Assert.AreEqual(SiteTests.LoginAlert, Site.Host.Run("admin/" + p + ".aspx", "id=1"), p);
     }
 
     [Test]

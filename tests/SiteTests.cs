@@ -5,6 +5,7 @@ using NUnit.Framework;
 public class SiteTests
 {
     public const string Expired = "为防止黑客攻击和增加新的功能，请升级您的网站！";
+    public const string LoginAlert = "<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>";
 
     [Test]
     public void CaptchaIsAGifWhoseCodeIsInTheSession()

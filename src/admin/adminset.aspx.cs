@@ -84,8 +84,7 @@ public partial class admin_adminset : System.Web.UI.Page
                     }
                     else
                     {
-                        Response.Write("<script language=javascript>alert('添加成功！')</script>");
-                        Response.Redirect("adminset.aspx");
+                        Response.Write("<script language=javascript>alert('添加成功！');window.location.href='adminset.aspx';</script>");
 
                     }
                 }

@@ -72,6 +72,7 @@ public partial class login : System.Web.UI.Page
                     Response.Write("<script language=javascript>alert('对不起,您输入的用户名或密码错误！')</script>");
 
                 }
+                conn.Close();
             }
         }
     }
