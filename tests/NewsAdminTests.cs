@@ -14,6 +14,14 @@ public class NewsAdminTests
 
     static string Id(string sql) { return Site.Scalar(sql).ToString(); }
 
+    static string H(string s) { return System.Web.HttpUtility.HtmlEncode(s); }
+
+    // 没有登录：经 HttpRuntime 的请求只得到登录提示，页面和它的增删改不再往下跑
+    static void Refused(string page, string query)
+    {
+        Assert.AreEqual(SiteTests.LoginAlert, Site.Host.Run("admin/" + page, query), page);
+    }
+
     // 大类和它的一个小类，返回 { 大类 id, 小类 id, 小类名 }
     static string[] Category()
     {
@@ -37,16 +45,19 @@ public class NewsAdminTests
         string big = U("大类"), small = U("小类"), renamed = U("改名");
         Site.Get("admin/newclass.aspx");
         Answer a = Site.Post("admin/newclass.aspx", "", "classname1", big, "Button1", "添加");
-        StringAssert.EndsWith("newclass.aspx", a.Location);
+        StringAssert.Contains("alert('添加成功！');window.location.href='newclass.aspx'", a.Text);
         string bid = Id("select id from new_class where class1=0 and class='" + big + "'");
 
         string q = "ation=add&id=" + bid;
         Site.Get("admin/newclassdate.aspx", q);
         StringAssert.Contains("添加成功", Site.Post("admin/newclassdate.aspx", q, "classname1", small, "OK1", "确定").Text);
         string sid = Id("select id from new_class where class1=" + bid + " and class='" + small + "'");
+        // 存着的分类名带标记时按文字显示
+        Site.Execute("update new_class set class='<b>" + big + "</b>' where id=" + bid);
+        Site.Execute("update new_class set class='<i>" + small + "</i>' where id=" + sid);
         a = Site.Get("admin/newclass.aspx");
-        StringAssert.Contains(big, a.Text);
-        StringAssert.Contains("newslist.aspx?classid=" + sid + "'>" + small, a.Text);
+        StringAssert.Contains(">" + H("<b>" + big + "</b>") + "</a>", a.Text);
+        StringAssert.Contains("newslist.aspx?classid=" + sid + "'>" + H("<i>" + small + "</i>") + "</a>", a.Text);
 
         q = "ation=edit&e=" + Uri.EscapeDataString(small) + "&id=" + sid;
         StringAssert.Contains("value=\"" + small + "\"", Site.Get("admin/newclassdate.aspx", q).Text);
@@ -57,6 +68,8 @@ public class NewsAdminTests
         StringAssert.Contains("存在小分类", Site.Get("admin/newclass.aspx", "ation=del&id=" + bid).Text);
         Assert.AreEqual(2L, Convert.ToInt64(Site.Scalar("select count(*) from new_class where id in (" + bid + "," + sid + ")")));
 
+        Refused("newclass.aspx", "ation=del&id=" + sid);
+        Assert.AreEqual(renamed, Site.Scalar("select class from new_class where id=" + sid));
         Site.Get("admin/newclass.aspx", "ation=del&id=" + sid);
         Assert.IsNull(Site.Scalar("select id from new_class where id=" + sid));
         Site.Get("admin/newclass.aspx", "ation=del&id=" + bid);
@@ -73,6 +86,7 @@ public class NewsAdminTests
         string c2 = Id("select id from new_class where class='" + small2 + "'");
         Answer a = Site.Get("admin/addnews.aspx");
         StringAssert.Contains("<option value=\"" + c[0] + "\">", a.Text);
+        Refused("addnews.aspx", "");
         // 换大类，小类跟着换
         a = Site.Post("admin/addnews.aspx", "", "__EVENTTARGET", "ClassId", "ClassId", c[0]);
         StringAssert.Contains("<option value=\"" + c[1] + "\">" + c[2] + "</option>", a.Text);
@@ -133,6 +147,7 @@ public class NewsAdminTests
         Assert.IsNull(Site.Scalar("select id from article where id=" + id2));
         Assert.IsNotNull(Site.Scalar("select id from article where id=" + id1));
         Assert.AreEqual(classes, Site.Scalar("select count(*) from new_class"));
+        Refused("newslist.aspx", "classid=" + c[1]);
     }
 
     [Test]
@@ -145,6 +160,7 @@ public class NewsAdminTests
             "lei", "1", "shenghe", "on", "Button1", "添加");
         StringAssert.Contains("添加成功", a.Text);
         string id = Id("select id from ad where ad_title='" + t + "'");
+        Refused("adv_1.aspx", "");
 
         a = Site.Get("admin/adv_1.aspx");
         StringAssert.Contains(t, a.Text);
@@ -188,12 +204,12 @@ public class NewsAdminTests
     public void PictureWindowWritesPathBack()
     {
         Site.Login();
-        string q = "getfrom=form1&getvalue=pro_pic";
+        string q = "getfrom=form1&getvalue=pro_pic&path=sub";
         Site.Get("admin/uploadfilepic.aspx", q);
         Answer a = Site.Upload("admin/uploadfilepic.aspx", q, "FileUpload1", "x.PNG", Gif, "uploadf", "上传");
-        Match m = Regex.Match(a.Text, "window\\.opener\\.document\\.form1\\.pro_pic\\.value='(/upfile/pro/+(\\d{18}\\.png))'");
+        Match m = Regex.Match(a.Text, "window\\.opener\\.document\\['form1'\\]\\['pro_pic'\\]\\.value='(/upfile/pro/\\d{18}\\.png)'");
         Assert.IsTrue(m.Success, a.Text);
-        Assert.IsTrue(File.Exists(Path.Combine(Site.Copy, "upfile/pro/" + m.Groups[2].Value)));
+        Assert.IsTrue(File.Exists(Site.Copy + m.Groups[1].Value), m.Groups[1].Value);  // 写回的路径就是存文件的地方
     }
 
     [Test]

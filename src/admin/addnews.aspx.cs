@@ -21,7 +21,7 @@ public partial class admin_addnews : System.Web.UI.Page
         if (HttpUtility.UrlDecode(callSession("adminuser")) == "")
         {
             Response.Write("<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>");
-
+            Response.End();
         }
 
         string url = Request.ServerVariables["SERVER_NAME"].ToString();

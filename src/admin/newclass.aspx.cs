@@ -118,7 +118,7 @@ public partial class admin_newclass : System.Web.UI.Page
         {
 
             Response.Write("<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>");
-
+            Response.End();
         }
 
 
@@ -177,7 +177,7 @@ public partial class admin_newclass : System.Web.UI.Page
             {
                 TreeNode Parent;
                 Parent = new TreeNode();
-                Parent.Text = "<font size=3><strong><a href='newslist.aspx?classid0=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>" + dt.Rows[i]["class"].ToString() + "</a></strong></font>  &nbsp;<a href='newclassdate.aspx?ation=add&id=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>添加</a>&nbsp;<a href='newclassdate.aspx?ation=edit&e=" + Server.UrlEncode(dt.Rows[i]["class"].ToString()) + "&id=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>编辑</a> &nbsp;<a href='newclass.aspx?id=" + dt.Rows[i]["id"].ToString() + "&ation=del&e=" + Server.UrlEncode(dt.Rows[i]["class"].ToString()) + "' >删除</a>";
+                Parent.Text = "<font size=3><strong><a href='newslist.aspx?classid0=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>" + Server.HtmlEncode(dt.Rows[i]["class"].ToString()) + "</a></strong></font>  &nbsp;<a href='newclassdate.aspx?ation=add&id=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>添加</a>&nbsp;<a href='newclassdate.aspx?ation=edit&e=" + Server.UrlEncode(dt.Rows[i]["class"].ToString()) + "&id=" + dt.Rows[i]["id"].ToString() + "' target='_blank'>编辑</a> &nbsp;<a href='newclass.aspx?id=" + dt.Rows[i]["id"].ToString() + "&ation=del&e=" + Server.UrlEncode(dt.Rows[i]["class"].ToString()) + "' >删除</a>";
                 treetool.Nodes.Add(Parent);
 
 
@@ -190,7 +190,7 @@ public partial class admin_newclass : System.Web.UI.Page
                 {
                     TreeNode Parent2;
                     Parent2 = new TreeNode();
-                    Parent2.Text = "<a href='newslist.aspx?classid=" + dt2.Rows[j]["id"].ToString() + "'>" + dt2.Rows[j]["class"].ToString() + "</a>  &nbsp;<a href='newclassdate.aspx?ation=edit&e=" + Server.UrlEncode(dt2.Rows[j]["class"].ToString()) + "&id=" + dt2.Rows[j]["id"].ToString() + "' target='_blank'><font color=red>编辑</font></a> &nbsp;<a href='newclass.aspx?id=" + dt2.Rows[j]["id"].ToString() + "&ation=del&e=" + Server.UrlEncode(dt2.Rows[j]["class"].ToString()) + "' ><font color=red>删除</font></a>";
+                    Parent2.Text = "<a href='newslist.aspx?classid=" + dt2.Rows[j]["id"].ToString() + "'>" + Server.HtmlEncode(dt2.Rows[j]["class"].ToString()) + "</a>  &nbsp;<a href='newclassdate.aspx?ation=edit&e=" + Server.UrlEncode(dt2.Rows[j]["class"].ToString()) + "&id=" + dt2.Rows[j]["id"].ToString() + "' target='_blank'><font color=red>编辑</font></a> &nbsp;<a href='newclass.aspx?id=" + dt2.Rows[j]["id"].ToString() + "&ation=del&e=" + Server.UrlEncode(dt2.Rows[j]["class"].ToString()) + "' ><font color=red>删除</font></a>";
                     Parent2.Value = dt2.Rows[j]["id"].ToString();
                     Parent.ChildNodes.Add(Parent2);
 
@@ -227,13 +227,11 @@ public partial class admin_newclass : System.Web.UI.Page
         }
         if (rows == 0)
         {
-            Response.Write("<script language=javascript>alert('添加失败！')</script>");
-            Response.Redirect("newclass.aspx");
+            Response.Write("<script language=javascript>alert('添加失败！');window.location.href='newclass.aspx';</script>");
         }
         else
         {
-            Response.Write("<script language=javascript>alert('添加成功！')</script>");
-            Response.Redirect("newclass.aspx");
+            Response.Write("<script language=javascript>alert('添加成功！');window.location.href='newclass.aspx';</script>");
         }
     }
     protected void Button2_Click(object sender, EventArgs e)

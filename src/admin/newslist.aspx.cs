@@ -15,7 +15,7 @@ public partial class admin_newslist : System.Web.UI.Page
         {
 
             Response.Write("<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>");
-
+            Response.End();
         }
 
         string class1 = callrequset("classid0");

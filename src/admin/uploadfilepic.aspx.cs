@@ -72,9 +72,9 @@ public partial class admin_uploadfilepic : System.Web.UI.Page
                 int x = rd.Next(1, 999) + 1000;
                 strfile = DateTime.Now.ToString("yyyyMMddHHmmss") + x.ToString() + "." + FileExtension.ToLower();
                 FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "/" + strfile);
-                filePath = "/upfile/pro/" + callrequset("path") + "/" + strfile;
+                filePath = "/upfile/pro/" + strfile;
                 Response.Write(filePath + " 文件上传成功！<a href=\"" + Request.ServerVariables["URL"].ToString() + "\">重新上传文件</a>");
-                Response.Write("<script>window.opener.document." + f + "." + f1 + ".value='" + filePath + "';</script>");
+                Response.Write("<script>window.opener.document['" + HttpUtility.JavaScriptStringEncode(f) + "']['" + HttpUtility.JavaScriptStringEncode(f1) + "'].value='" + filePath + "';</script>");
                 Response.Write("<script>window.alert('文件上传成功!');window.close();</script>");
             }
             else

@@ -49,6 +49,7 @@ public partial class admin_help_editabout : System.Web.UI.Page
         if (System.Web.HttpUtility.UrlDecode(callSession("adminuser")) == "")
         {
             Response.Write("<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>");
+            Response.End();
         }
         else
         {
