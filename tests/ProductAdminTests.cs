@@ -60,7 +60,7 @@ public class ProductAdminTests
         string top = Uniq("大类"), sub = Uniq("小类"), renamed = Uniq("改名");
         StringAssert.StartsWith(SiteTests.Expired, Site.Get(Tree).Text);
         Answer a = Site.Post(Tree, "", "classname1", top, "Button1", "添加");
-        StringAssert.EndsWith("addproclass.aspx", a.Location);
+        StringAssert.Contains("alert('添加成功！');window.location.href='addproclass.aspx';</script>", a.Text);
         int topId = ClassId(top);
         Assert.AreEqual(0, Id("SELECT classid1 FROM webpage_proclass WHERE id = " + topId));
 
@@ -105,6 +105,7 @@ public class ProductAdminTests
         a = Site.Upload(Add, "", "FileUpload1", "p.gif", Gif, "dListParent", parent.ToString(), "dListChild", child.ToString(),
             "proname", name, "projiage", "12.5", "miaoshu", "描述", "Content", "<p>好产品</p>", "shenghe", "on", "Button1", "添加产品");
         StringAssert.DoesNotContain("Exception", a.Text);
+        StringAssert.Contains("alert('添加成功！')", a.Text);
         var row = Site.Query("SELECT classid1, classid2, projiage, pro_pic, Content, shenghe FROM webpage_pro WHERE proname = '" + name + "'").Rows;
         Assert.AreEqual(1, row.Count);
         Assert.AreEqual(parent, Convert.ToInt32(row[0]["classid1"]));
@@ -175,6 +176,8 @@ public class ProductAdminTests
         Site.Host.NewSession();
         foreach (string page in new[] { Tree, Cls, Add, Edit, List })
             StringAssert.Contains("您没有登陆或登陆已失效，请登陆！", Site.Get(page).Text, page);
+        // 经 HttpRuntime 如在服务器上：提示后结束，不再跑分类表单和它的增删改
+        Assert.AreEqual(SiteTests.LoginAlert, Site.Host.Run(Cls, "ation=add&id=1"));
 
         Site.Login();
         StringAssert.Contains("非法ID", Site.Get(Edit, "id=abc").Text);

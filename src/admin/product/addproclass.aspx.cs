@@ -127,13 +127,11 @@ public partial class admin_product_addproclass : System.Web.UI.Page
         }
         if (i == 0)
         {
-            Response.Write("<script language=javascript>alert('添加失败！')</script>");
-            Response.Redirect("addproclass.aspx");
+            Response.Write("<script language=javascript>alert('添加失败！');window.location.href='addproclass.aspx';</script>");
         }
         else
         {
-            Response.Write("<script language=javascript>alert('添加成功！')</script>");
-            Response.Redirect("addproclass.aspx");
+            Response.Write("<script language=javascript>alert('添加成功！');window.location.href='addproclass.aspx';</script>");
         }
 
     }

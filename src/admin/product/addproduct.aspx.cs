@@ -127,6 +127,10 @@ public partial class admin_product_addproduct : System.Web.UI.Page
     protected void BindChild(string str)
     {
 
+        if (!IsNumeric(str))
+        {
+            str = "0";
+        }
         //int标识
         int i = Convert.ToInt32(str);
         string returnstr = "";
@@ -219,7 +223,7 @@ else
             {
                 
                 //添加数据
-                addpro("/upfile/pro/" + fileName);
+                Response.Write(addpro("/upfile/pro/" + fileName));
 
 
             }

@@ -145,6 +145,10 @@ public partial class admin_product_editpro : System.Web.UI.Page
     /// <param name="str">子分类编号</param>
     protected void BindChild(string str)
     {
+        if (!IsNumeric(str))
+        {
+            str = "0";
+        }
         int nChildID = System.Convert.ToInt32(str);
         string strReturn = "";
         Response.Clear();

@@ -68,6 +68,7 @@ public partial class admin_product_editproclass : System.Web.UI.Page
         if (HttpUtility.UrlDecode(callSession("adminuser")) == "")
         {
             Response.Write("<script language=javascript>alert('您没有登陆或登陆已失效，请登陆！');window.location.href='login.aspx';</script>");
+            Response.End();
         }
         else
         {
