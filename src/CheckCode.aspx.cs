@@ -64,13 +64,15 @@ public partial class CheckCode : System.Web.UI.Page
                 int y1 = random.Next(image.Height);
                 int y2 = random.Next(image.Height);
 
-                g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                g.DrawLine(Pens.Silver, x1, y1, x2, y2);
             }
 
             Font font = new System.Drawing.Font("Arial", 12, (System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Underline));
             System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height),
                 Color.Blue, Color.DarkRed, 1.2f, true);
             g.DrawString(checkCode, font, brush, 2, 2);
+            font.Dispose();
+            brush.Dispose();
 
             //画图片的前景噪音点
             for (int i = 0; i < 100; i++)
@@ -82,7 +84,7 @@ public partial class CheckCode : System.Web.UI.Page
             }
 
             //画图片的边框线
-            g.DrawRectangle(new Pen(Color.Silver), 0, 0, image.Width - 1, image.Height - 1);
+            g.DrawRectangle(Pens.Silver, 0, 0, image.Width - 1, image.Height - 1);
 
             //保存图片数据
             MemoryStream stream = new MemoryStream();

@@ -215,16 +215,19 @@ public partial class _Default : System.Web.UI.Page
         }
 
         //新闻
-        DataTable dt = news1.readdt1("select top 1 id,classid,classid0,titlenew,nr,pic,shenghe,Nkey from article where shenghe=1 " , "article");
+        DataTable dt = news1.readdt1("select top 1 id,classid,classid0,titlenew,nr,pic,shenghe,Nkey from article where shenghe=1 " + classid, "article");
         int dtcount = dt.Rows.Count;
         //只显示一页
-        newsstr = newsstr.Replace("{$atitle2}", strvalue(dt.Rows[0]["titlenew"].ToString(), 18));
-        newsstr = newsstr.Replace("{$zidingyi2}", dt.Rows[0]["pic"].ToString());
-        newsstr = newsstr.Replace("{$id}", dt.Rows[0]["id"].ToString());
-        newsstr = newsstr.Replace("{$connect2}", strvalue(news1.StripHTML(dt.Rows[0]["nr"].ToString()), 90));
+        if (dtcount > 0)
+        {
+            newsstr = newsstr.Replace("{$atitle2}", strvalue(dt.Rows[0]["titlenew"].ToString(), 18));
+            newsstr = newsstr.Replace("{$zidingyi2}", dt.Rows[0]["pic"].ToString());
+            newsstr = newsstr.Replace("{$id}", dt.Rows[0]["id"].ToString());
+            newsstr = newsstr.Replace("{$connect2}", strvalue(news1.StripHTML(dt.Rows[0]["nr"].ToString()), 90));
+        }
 
-        newsstr = newsstr.Replace("{$newlist2}", StreamGetContentutf8("http://" + System.Web.HttpContext.Current.Request.Url.Host + "/js/topnew_index.aspx?id=4&topnum=6&len=28&bg_pic=&ltext=▲&color=true&titlecolor=#000033"));
-        newsstr = newsstr.Replace("{$newlist3}", StreamGetContentutf8("http://" + System.Web.HttpContext.Current.Request.Url.Host + "/js/topnew_index.aspx?id=5&topnum=11&len=28&bg_pic=&ltext=▲&color=true&titlecolor=#000033"));
+        newsstr = newsstr.Replace("{$newlist2}", StreamGetContentutf8("http://" + System.Web.HttpContext.Current.Request.Url.Host + "/js/topnew_index.aspx?id=4&topnum=6&len=28&bg_pic=&ltext=▲&color=true&titlecolor=" + HttpUtility.UrlEncode("#000033")));
+        newsstr = newsstr.Replace("{$newlist3}", StreamGetContentutf8("http://" + System.Web.HttpContext.Current.Request.Url.Host + "/js/topnew_index.aspx?id=5&topnum=11&len=28&bg_pic=&ltext=▲&color=true&titlecolor=" + HttpUtility.UrlEncode("#000033")));
         return newsstr;
     }
     /// <summary>
@@ -242,6 +245,8 @@ public partial class _Default : System.Web.UI.Page
                 WebClient wc = new WebClient();
                 StreamReader sr = new StreamReader(wc.OpenRead(strUrl), System.Text.Encoding.GetEncoding("UTF-8"));
                 string mystr = sr.ReadToEnd().ToString().Trim();
+                sr.Close();
+                wc.Dispose();
                 return mystr;
             }
             catch (Exception)
@@ -269,6 +274,8 @@ public partial class _Default : System.Web.UI.Page
                 WebClient wc = new WebClient();
                 StreamReader sr = new StreamReader(wc.OpenRead(strUrl), System.Text.Encoding.GetEncoding("gb2312"));
                 string mystr = sr.ReadToEnd().ToString().Trim();
+                sr.Close();
+                wc.Dispose();
                 return mystr;
             }
             catch (Exception)

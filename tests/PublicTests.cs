@@ -51,11 +51,15 @@ public class PublicTests
         string t = Page("Default.aspx", "");
         StringAssert.Contains("<title>" + Site.Scalar("select top 1 webname from setting order by id desc") + " - 首页</title>", t);
         StringAssert.Contains("<h3>" + Site.Scalar("select title1 from help_1 where biaoshi='gsjj'"), t);
-        string first = Site.Scalar("select top 1 titlenew from article where shenghe=1").ToString();
+        string first = Site.Scalar("select top 1 titlenew from article where shenghe=1 and classid=4 and len(pic)>5").ToString();
         StringAssert.Contains("<b>" + Cut(first, 18) + "</b>", t);
         StringAssert.Contains("<img src=\"/upfile/pro/" + pro + ".jpg\"", t);
         StringAssert.Contains("viewpro.aspx?id=" + pid + "\" target=\"_blank\">" + pro, t);
         StringAssert.EndsWith("</html>", t.TrimEnd());
+
+        Site.Execute("update article set shenghe=2 where shenghe=1");  // 暂时没有审核过的文章
+        try { StringAssert.EndsWith("</html>", Page("Default.aspx", "").TrimEnd()); }
+        finally { Site.Execute("update article set shenghe=1 where shenghe=2"); }
     }
 
     [Test]
@@ -80,6 +84,12 @@ public class PublicTests
         StringAssert.Contains(">上一页</a>", t);
         StringAssert.Contains("下一页&nbsp;", t);
         StringAssert.DoesNotContain(p + "-未审", t);
+        StringAssert.Contains("&ncid=4&bigid=1\" target=_self>新闻动态</a>", t);  // 第 2 页也有菜单
+
+        t = Page("news/pagelist.aspx", "bigid=1&ncid=4&pic=%221%3C2%22&classid=%221%3C2%22");
+        StringAssert.DoesNotContain("1<2", t);
+        StringAssert.Contains("pic=%221%3c2%22&bigid=1&classid=%221%3c2%22&ncid=4>下一页</a>", t);
+        StringAssert.Contains("&pic=%221%3c2%22\">", t);
     }
 
     [Test]
@@ -93,6 +103,10 @@ public class PublicTests
         StringAssert.Contains("作者：作者甲 点击：5", t);
         StringAssert.DoesNotContain("更新失败", t);
         Assert.AreEqual(6, Convert.ToInt32(Site.Scalar("select hot from article where id=" + id)));
+
+        t = Page("news/viewshow.aspx", "id=" + (int.Parse(id) + 100000));
+        StringAssert.Contains("你查看的文章不存在或已删除！", t);
+        StringAssert.DoesNotContain("<h2", t);
     }
 
     [Test]
@@ -184,6 +198,11 @@ public class PublicTests
         // 不用统一颜色时用文章自己的标题颜色
         t = Page("js/topnew_index.aspx", q + "&color=false&titlecolor=%23000033");
         Assert.AreEqual(2, Count(t, "style=\"color:red\""));
+
+        string v = "%221%3C2%22";  // "1<2"
+        t = Page("js/topnew_index.aspx", "id=" + c + "&topnum=1&len=5&bg_pic=" + v + "&ltext=" + v + "&color=true&titlecolor=" + v);
+        StringAssert.DoesNotContain("1<2", t);
+        Assert.AreEqual(3, Count(t, "&quot;1&lt;2&quot;"));
     }
 
     [Test]

@@ -166,6 +166,8 @@ public class news
                 StreamReader myReader = new StreamReader(wc.OpenRead(strUrl), System.Text.Encoding.GetEncoding(encoding));
 
                 string content = myReader.ReadToEnd().ToString().Trim();
+                myReader.Close();
+                wc.Dispose();
 
                 return content;
             }

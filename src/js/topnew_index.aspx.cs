@@ -164,18 +164,18 @@ public partial class js_topnew_index : System.Web.UI.Page
                 {
                     string newsinfo = news1.readjbxx("文章列表", "js_topindex.html");
                     jsstring += newsinfo.Replace("{$num0}", i.ToString());
-                    jsstring = jsstring.Replace("{$titlenew}", ltext + "&nbsp;&nbsp;" + strvalue(dt.Rows[i]["titlenew"].ToString(), lens));
+                    jsstring = jsstring.Replace("{$titlenew}", Server.HtmlEncode(ltext) + "&nbsp;&nbsp;" + strvalue(dt.Rows[i]["titlenew"].ToString(), lens));
                     jsstring = jsstring.Replace("{$id}", dt.Rows[i]["id"].ToString());
                     if (callrequset("color") == "true")
                     {
-                        jsstring = jsstring.Replace("{$titlecolor}", callrequset("titlecolor"));
+                        jsstring = jsstring.Replace("{$titlecolor}", Server.HtmlEncode(callrequset("titlecolor")));
                     }
                     else
                     {
                         jsstring = jsstring.Replace("{$titlecolor}", dt.Rows[i]["titlecolor"].ToString());
                     }
 
-                    jsstring = jsstring.Replace("{$bg_pic}", bg_pic);
+                    jsstring = jsstring.Replace("{$bg_pic}", Server.HtmlEncode(bg_pic));
 
 
 

@@ -154,7 +154,7 @@ public partial class news_pagelist : System.Web.UI.Page
         lblstr = lblstr.Replace("{$class2}", zlbname).ToString();
         lblstr = lblstr.Replace("{$newlist}", newlist1("0", bigid)).ToString();
         lblstr = lblstr.Replace("{$bigid}", bigid).ToString();
-        lblstr = lblstr.Replace("{$pic}", callrequset("pic")).ToString();
+        lblstr = lblstr.Replace("{$pic}", HttpUtility.UrlEncode(callrequset("pic"))).ToString();
 
 
 
@@ -213,10 +213,14 @@ public partial class news_pagelist : System.Web.UI.Page
         //开始显示信息
         int pagenow;
         pagenow = 1;
-        if (callrequset("page") != "")
+        if (IsNumeric(callrequset("page")))
         {
             pagenow = Convert.ToInt32(callrequset("page"));
 
+        }
+        if (pagenow < 1)
+        {
+            pagenow = 1;
         }
         //定义每页的代码 
         int pagesize;
@@ -256,7 +260,7 @@ public partial class news_pagelist : System.Web.UI.Page
         lasthtml = "";
         string pagestr;
         pagestr = callrequset("page");
-        if (pagestr == "")
+        if (IsNumeric(pagestr) == false)
         {
             pagestr = "1";
         }
@@ -264,7 +268,7 @@ public partial class news_pagelist : System.Web.UI.Page
         curpage = Convert.ToInt32(pagestr);
         if (curpage > 0)
         {
-            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, 20, "pic=" + callrequset("pic") + "&bigid=" + bigid + "&classid=" + xcid + "&ncid=" + zlbid) + "</td></tr>";
+            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, 20, "pic=" + HttpUtility.UrlEncode(callrequset("pic")) + "&bigid=" + bigid + "&classid=" + HttpUtility.UrlEncode(xcid) + "&ncid=" + zlbid) + "</td></tr>";
 
 
 
@@ -337,11 +341,6 @@ public partial class news_pagelist : System.Web.UI.Page
         //开始显示信息
         int pagenow;
         pagenow = 1;
-        if (callrequset("page") != "")
-        {
-            pagenow = Convert.ToInt32(callrequset("page"));
-
-        }
         //定义每页的代码
         int pagesize;
         pagesize = 20;

@@ -148,18 +148,26 @@ public partial class news_viewshow : System.Web.UI.Page
         {
             DataTable dv = news1.readdt1("select * from article where id=" + idcate + "", "article");
 
-            viewhtml = viewhtml.Replace("{$newstitle}", dv.Rows[0]["titlenew"].ToString());
-            viewhtml = viewhtml.Replace("{$newspic}", dv.Rows[0]["pic"].ToString());
-            viewhtml = viewhtml.Replace("{$newsconcent}", dv.Rows[0]["nr"].ToString());
-            viewhtml = viewhtml.Replace("{$newszuozhe}", dv.Rows[0]["zuozhe"].ToString());
-            viewhtml = viewhtml.Replace("{$newshot}", dv.Rows[0]["hot"].ToString());
-            viewhtml = viewhtml.Replace("{$newsdate}", dv.Rows[0]["date1"].ToString());
+            if (dv.Rows.Count > 0)
+            {
+                viewhtml = viewhtml.Replace("{$newstitle}", dv.Rows[0]["titlenew"].ToString());
+                viewhtml = viewhtml.Replace("{$newspic}", dv.Rows[0]["pic"].ToString());
+                viewhtml = viewhtml.Replace("{$newsconcent}", dv.Rows[0]["nr"].ToString());
+                viewhtml = viewhtml.Replace("{$newszuozhe}", dv.Rows[0]["zuozhe"].ToString());
+                viewhtml = viewhtml.Replace("{$newshot}", dv.Rows[0]["hot"].ToString());
+                viewhtml = viewhtml.Replace("{$newsdate}", dv.Rows[0]["date1"].ToString());
 
 
 
 
-            quangju = quangju + viewhtml + bottomhtml;
-            Response.Write(quangju);
+                quangju = quangju + viewhtml + bottomhtml;
+                Response.Write(quangju);
+            }
+            else
+            {
+                Response.Write(quangju);
+                Response.Write("<script language=javascript>alert('你查看的文章不存在或已删除！')</script>");
+            }
             //开始更新Hits的内容
             SqlDataSource sd1 = new SqlDataSource();
             sd1.ConnectionString = ConfigurationManager.ConnectionStrings["connectionString"].ToString();

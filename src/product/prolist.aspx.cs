@@ -247,10 +247,11 @@ public partial class product_prolist : System.Web.UI.Page
         int a01 = 0;
         string listpic = "";
         int shang = 1;
-        if (callrequset("page") != "")
+        if (IsNumeric(callrequset("page")))
         {
             shang = Convert.ToInt32(callrequset("page"));
         }
+        if (shang < 1) { shang = 1; }
         a01 = shang * pconut - pconut;
         int over = a01 + pconut;
         if (count < over)
@@ -271,7 +272,7 @@ public partial class product_prolist : System.Web.UI.Page
         }
         string page1 = "";
         string showpage = "<!-- 翻页开始--><table width=\"100%\" border=\"0\" cellspacing=\"0\" cellpadding=\"0\"><tr><td align=\"center\">";
-        string c001 = callrequset("page"); if (c001 == "") { c001 = "1"; }
+        string c001 = callrequset("page"); if (IsNumeric(c001) == false) { c001 = "1"; }
         int page002 = Convert.ToInt32(c001);
         if (page002 > 0)
         {
