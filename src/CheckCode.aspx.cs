@@ -31,9 +31,9 @@ public partial class CheckCode : System.Web.UI.Page
             random.GetBytes(buffer);
             int number = BitConverter.ToInt32(buffer, 0) & int.MaxValue;
             if (number % 2 == 0)
-                checkCode += (char)('0' + (char)(number % 10));
+                checkCode += (char)('0' + number % 10);
             else
-                checkCode += (char)('A' + (char)(number % 26));
+                checkCode += (char)('A' + number % 26);
         }
         Session["CheckCode"] = checkCode.ToLower();
         return checkCode;

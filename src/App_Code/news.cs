@@ -226,9 +226,6 @@ public class news
     public string huandengpian(int jsid)
     {
         string picaddress = "";
-        string linksaddress = "";
-        string Titles = "";
-        string Alts = "";
         string tiaojian = " where classid0=" + jsid + " and len(pic) > 2";
         string sql1 = string.Format("select top 5 id,titlenew,classid0,classid,pic from article " + tiaojian.ToString() + "  ORDER BY id ASC");
         System.Data.SqlClient.SqlDataAdapter sda1 = new System.Data.SqlClient.SqlDataAdapter(sql1, conStr);

@@ -72,11 +72,7 @@ public partial class admin_addnews : System.Web.UI.Page
         System.DateTime d = System.DateTime.Now;
         String Guid1 = d.ToString("yyyyMMddHHmmss") + Guid;
         string extension = Guid.Substring(Guid.LastIndexOf(".") + 1).ToLower();
-        int fs = FileUpload1.PostedFile.ContentLength;
-        string FileSize = fs.ToString();//取得文件大小
-
-        int s = FileUpload1.PostedFile.ContentLength;
-        if (s < 10)
+        if (FileUpload1.PostedFile.ContentLength < 10)
         {
             Response.Write("<script>alert('您没有选择上传文件')</script>");
         }

@@ -76,9 +76,7 @@ public partial class admin_editnews : System.Web.UI.Page
         DateTime Time = System.DateTime.Now;
         string strRandom = Time.ToString("yyyyMMddHHmmss") + filename1;
         string kzm = filename1.Substring(filename1.LastIndexOf(".") + 1);
-        string s = FileUpload1.PostedFile.ContentLength.ToString();
-        int a = FileUpload1.PostedFile.ContentLength;
-        if (a < 10)
+        if (FileUpload1.PostedFile.ContentLength < 10)
         {
             
             Response.Write("<script>alert('您没有选择上传文件')</script>");

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Configuration;
 using System.Data;
-using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -128,8 +127,6 @@ public partial class admin_setup_1 : System.Web.UI.Page
             sda.Fill(ds, "webpage_pro");
             DataTable dt = ds.Tables["webpage_pro"];
             int rowsum = dt.Rows.Count;
-            string fzrname = "";
-            string aaa = "";
             int y = 0;
             for (; y < rowsum; y++)
             {

@@ -57,10 +57,7 @@ public partial class admin_uploadfilepic : System.Web.UI.Page
         string FileName = FileUpload1.FileName.ToString();
         string FileExtension = FileName.Substring(FileName.LastIndexOf(".") + 1);
         string strfile = "";
-        string s = FileUpload1.PostedFile.ContentLength.ToString();
-
-        int a = FileUpload1.PostedFile.ContentLength;
-        if (a < 10)
+        if (FileUpload1.PostedFile.ContentLength < 10)
         {
             Response.Write("<script>alert('您没有选择上传文件')</script>");
         }

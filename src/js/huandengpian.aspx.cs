@@ -104,8 +104,6 @@ public partial class js_huandengpian : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        System.Text.Encoding gb = System.Text.Encoding.GetEncoding("gb2312");
-
         string id = callrequset("id");
 
         if (IsNumeric(id) == false)

@@ -44,8 +44,7 @@ public partial class admin_product_addproclass : System.Web.UI.Page
         if (callrequset("ation") == "del")
         {
             string classid = callrequset("id");
-            bool fff = IsNumeric(classid);
-            if (!fff)
+            if (!IsNumeric(classid))
             {
                 classid = "0";
             }

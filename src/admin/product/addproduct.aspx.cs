@@ -188,8 +188,6 @@ else
         string fileType = filestr.Substring(filestr.LastIndexOf(".") + 1);
         string fileName = "";
 
-        string g = FileUpload1.PostedFile.ContentLength.ToString();
-
         if (FileUpload1.PostedFile.ContentLength < 10)
         {
             Response.Write("<script>alert('您没有选择上传文件')</script>");

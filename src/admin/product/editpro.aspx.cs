@@ -57,8 +57,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
     {
 
         string proid = callrequset("id");
-        bool  mm = IsNumeric(proid);
-        if (!mm)
+        if (!IsNumeric(proid))
         {
             Response.Write("<script language=javascript>alert('非法ID！您的IP已经被记录！')</script>");
             proid = "0";
@@ -191,8 +190,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
         else
         {
             string proid = callrequset("id");
-            bool mm = IsNumeric(proid);
-            if (!mm)
+            if (!IsNumeric(proid))
             {
                 Response.Write("<script language=javascript>alert('非法ID！您的IP已经被记录！')</script>");
                 proid = "0";
@@ -218,8 +216,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
     private void editpro()
     {
         string proid = callrequset("id");
-        bool mm = IsNumeric(proid);
-        if (!mm)
+        if (!IsNumeric(proid))
         {
             Response.Write("<script language=javascript>alert('非法ID！您的IP已经被记录！')</script>");
             proid = "0";

@@ -44,9 +44,7 @@ public partial class admin_product_prolist : System.Web.UI.Page
 
         //以下代码为从其他界面调用该界面的操作代码
         string classid1 = callrequset("classid1");
-        bool mm = IsNumeric(classid1);
         string classid2 = callrequset("classid2");
-        bool bb = IsNumeric(classid2);
         //------
         string keystr = keywords.Text;
         string sssla = seclist.SelectedValue;
@@ -63,11 +61,11 @@ public partial class admin_product_prolist : System.Web.UI.Page
             }
             setkeyparam(keystr);
         }
-        if (mm)
+        if (IsNumeric(classid1))
         {
             whstr = whstr + " and classid1=" + classid1.Trim() + "";
         }
-        if (bb)
+        if (IsNumeric(classid2))
         {
             whstr = whstr + " and classid2=" + classid2.Trim() + "";
         }
@@ -175,9 +173,7 @@ public partial class admin_product_prolist : System.Web.UI.Page
     private void seclistup()
     {
         string classid1 = callrequset("classid1");
-        bool mm = IsNumeric(classid1);
         string classid2 = callrequset("classid2");
-        bool bb = IsNumeric(classid2);
         //------
         string keystr = keywords.Text;
         string whstr = "";
@@ -193,11 +189,11 @@ public partial class admin_product_prolist : System.Web.UI.Page
             }
             setkeyparam(keystr);
         }
-        if (mm)
+        if (IsNumeric(classid1))
         {
             whstr = whstr + " and classid1=" + classid1.Trim() + "";
         }
-        if (bb)
+        if (IsNumeric(classid2))
         {
             whstr = whstr + " and classid2=" + classid2.Trim() + "";
         }
