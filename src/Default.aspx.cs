@@ -162,7 +162,7 @@ public partial class _Default : System.Web.UI.Page
             indexbody = indexbody.Replace("{$zidingyi}", helpdt.Rows[0]["pic"].ToString());
             indexbody = indexbody.Replace("{$connect1}", strvalue(contents, 350));
 
-            indexbody = indexbody.Replace("{$indexmokuai2}", newslistpic("4", 1));
+            indexbody = indexbody.Replace("{$indexmokuai2}", newslistpic(classid, 1));
             string picindex = news1.readjbxx("文章显示", "picindex.html"); ;
             indexbody = indexbody.Replace("{$promokuai}", picindex);
 

@@ -268,7 +268,7 @@ public partial class news_pagelist : System.Web.UI.Page
         curpage = Convert.ToInt32(pagestr);
         if (curpage > 0)
         {
-            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, 20, "pic=" + HttpUtility.UrlEncode(callrequset("pic")) + "&bigid=" + bigid + "&classid=" + HttpUtility.UrlEncode(xcid) + "&ncid=" + zlbid) + "</td></tr>";
+            lasthtml = "<tr><td></td><td>" + callpage("pagelist.aspx", ds.Rows.Count, curpage, pagesize, "pic=" + HttpUtility.UrlEncode(callrequset("pic")) + "&bigid=" + bigid + "&classid=" + HttpUtility.UrlEncode(xcid) + "&ncid=" + zlbid) + "</td></tr>";
 
 
 

@@ -106,7 +106,6 @@ public partial class admin_product_addproclass : System.Web.UI.Page
 
         }
     }
-    //----------------------------主要代码分割----------------------------------
     //执行添加操作
     protected void Button1_Click(object sender, EventArgs e)
     {

@@ -51,7 +51,6 @@ public partial class admin_product_editpro : System.Web.UI.Page
             editpro_list();
         }
     }
-    //----------------------------主要代码分割----------------------------------
     //显示产品信息
     protected void editpro_list()
     {
@@ -70,7 +69,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
             {
                 BindParent(dt.Rows[0]["classid1"].ToString());
                 dListParent.SelectedValue = dt.Rows[0]["classid1"].ToString();
-                dListChild.SelectedValue = dt.Rows[0]["classid2"].ToString();//代码分割线****************************************************************
+                dListChild.SelectedValue = dt.Rows[0]["classid2"].ToString();
                 proname.Text = dt.Rows[0]["proname"].ToString();
                 projiage.Text = dt.Rows[0]["projiage"].ToString();
                 proguige.Text = dt.Rows[0]["proguige"].ToString();
@@ -78,7 +77,7 @@ public partial class admin_product_editpro : System.Web.UI.Page
                 Nkey.Text = dt.Rows[0]["Nkey"].ToString();
                 miaoshu.Text = dt.Rows[0]["miaoshu"].ToString();
                 Content.Value = dt.Rows[0]["Content"].ToString();
-                Content1.Value = dt.Rows[0]["Content1"].ToString();//代码分割线****************************************************************
+                Content1.Value = dt.Rows[0]["Content1"].ToString();
                 if (dt.Rows[0]["tuijian"].GetHashCode() == 1)
                 {
                     tuijian.Checked = true;

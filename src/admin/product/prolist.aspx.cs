@@ -75,7 +75,6 @@ public partial class admin_product_prolist : System.Web.UI.Page
         datas1.UpdateCommand = "UPDATE dbo.webpage_pro SET projiage = @projiage, hot = @hot, shenghe = @shenghe, tuijian = @tuijian WHERE (id = @id)";
         this.datas1.DataBind();
     }
-    //----------------------------主要代码分割----------------------------------
 
     //---------------------------------函数库------------------------------------
     #region 
