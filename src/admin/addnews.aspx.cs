@@ -66,12 +66,12 @@ public partial class admin_addnews : System.Web.UI.Page
     protected void Button1_Click(object sender, EventArgs e)
     {
 
-        String Guid = FileUpload1.FileName.ToString();
+        String filename = FileUpload1.FileName.ToString();
 
 
         System.DateTime d = System.DateTime.Now;
-        String Guid1 = d.ToString("yyyyMMddHHmmss") + Guid;
-        string extension = Guid.Substring(Guid.LastIndexOf(".") + 1).ToLower();
+        String newfilename = d.ToString("yyyyMMddHHmmss") + filename;
+        string extension = filename.Substring(filename.LastIndexOf(".") + 1).ToLower();
         if (FileUpload1.PostedFile.ContentLength < 10)
         {
             Response.Write("<script>alert('您没有选择上传文件')</script>");
@@ -82,9 +82,9 @@ public partial class admin_addnews : System.Web.UI.Page
             {
 
 
-                FileUpload1.SaveAs(Server.MapPath("/upfile") + "/" + Guid1);
-                pic.Text = "/upfile/" + Guid1;
-                Image1.ImageUrl = "/upfile/" + Guid1;
+                FileUpload1.SaveAs(Server.MapPath("/upfile") + "/" + newfilename);
+                pic.Text = "/upfile/" + newfilename;
+                Image1.ImageUrl = "/upfile/" + newfilename;
             }
             else
             {

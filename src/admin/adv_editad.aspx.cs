@@ -49,17 +49,17 @@ public partial class admin_adv_editad : System.Web.UI.Page
             Response.End();
         }
 
-        string bookid = callrequset("id");
+        string adid = callrequset("id");
         if (IsPostBack == false)
         {
-            if (news1.IsNumeric(bookid) == false)
+            if (news1.IsNumeric(adid) == false)
             {
-                bookid = "0";
+                adid = "0";
             }
             else
             {
 
-                DataTable dt1 = news1.readdt1("SELECT id,ad_title,links,pic,jscode,date1,date2,lei,shenghe FROM [ad] WHERE  id = " + bookid + " ", "ad");
+                DataTable dt1 = news1.readdt1("SELECT id,ad_title,links,pic,jscode,date1,date2,lei,shenghe FROM [ad] WHERE  id = " + adid + " ", "ad");
 
                 int recordcount1 = dt1.Rows.Count;
                 if (recordcount1 > 0)
@@ -134,14 +134,14 @@ public partial class admin_adv_editad : System.Web.UI.Page
     protected void Button1_Click(object sender, EventArgs e)
     {
 
-        string bookid = callrequset("id");
+        string adid = callrequset("id");
 
 
 
-        if (news1.IsNumeric(bookid) == false)
+        if (news1.IsNumeric(adid) == false)
         {
 
-            bookid = "0";
+            adid = "0";
         }
         else
         {
@@ -155,7 +155,7 @@ public partial class admin_adv_editad : System.Web.UI.Page
             conn.UpdateParameters.Add("pic", pic.Text.Trim());
             conn.UpdateParameters.Add("lei", lei.SelectedValue.ToString());
             conn.UpdateParameters.Add("shenghe", shenghe.Checked.GetHashCode().ToString());
-            conn.UpdateParameters.Add("ID", bookid.Trim());
+            conn.UpdateParameters.Add("ID", adid.Trim());
             int rows = 0;
 
             //执行sql

@@ -103,25 +103,25 @@ public partial class admin_editnews : System.Web.UI.Page
         }
         else
         {
-            SqlDataSource a = new SqlDataSource();
-            a.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
-            a.UpdateCommand = "Update [article] set titlenew=@titlenew,Nkey=@Nkey,pic=@pic,zuozhe=@zuozhe,nr=@nr,classid0=@classid0,classid=@classid,laiyuan=@laiyuan,titlecolor=@titlecolor,tuijian=@tuijian,shenghe=@shenghe where ID=@ID";
-            a.UpdateParameters.Add("titlenew", Title.Text.Trim());
-            a.UpdateParameters.Add("Nkey", Nkey.Text.Trim());
-            a.UpdateParameters.Add("pic", pic.Text.Trim());
-            a.UpdateParameters.Add("zuozhe", zuozhe.Text.Trim());
-            a.UpdateParameters.Add("nr", Content.Value.Trim());
-            a.UpdateParameters.Add("laiyuan", laiyuan.Text.Trim());
-            a.UpdateParameters.Add("ClassID0", ClassId.SelectedValue.Trim());
-            a.UpdateParameters.Add("ClassID", ClassId1.SelectedValue.Trim());
-            a.UpdateParameters.Add("titlecolor", titlecolor.SelectedValue.Trim());
-            a.UpdateParameters.Add("tuijian", tuijian.Checked.GetHashCode().ToString());
-            a.UpdateParameters.Add("shenghe", shenghe.Checked.GetHashCode().ToString());
-            a.UpdateParameters.Add("ID", id.Trim());
+            SqlDataSource sd1 = new SqlDataSource();
+            sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+            sd1.UpdateCommand = "Update [article] set titlenew=@titlenew,Nkey=@Nkey,pic=@pic,zuozhe=@zuozhe,nr=@nr,classid0=@classid0,classid=@classid,laiyuan=@laiyuan,titlecolor=@titlecolor,tuijian=@tuijian,shenghe=@shenghe where ID=@ID";
+            sd1.UpdateParameters.Add("titlenew", Title.Text.Trim());
+            sd1.UpdateParameters.Add("Nkey", Nkey.Text.Trim());
+            sd1.UpdateParameters.Add("pic", pic.Text.Trim());
+            sd1.UpdateParameters.Add("zuozhe", zuozhe.Text.Trim());
+            sd1.UpdateParameters.Add("nr", Content.Value.Trim());
+            sd1.UpdateParameters.Add("laiyuan", laiyuan.Text.Trim());
+            sd1.UpdateParameters.Add("ClassID0", ClassId.SelectedValue.Trim());
+            sd1.UpdateParameters.Add("ClassID", ClassId1.SelectedValue.Trim());
+            sd1.UpdateParameters.Add("titlecolor", titlecolor.SelectedValue.Trim());
+            sd1.UpdateParameters.Add("tuijian", tuijian.Checked.GetHashCode().ToString());
+            sd1.UpdateParameters.Add("shenghe", shenghe.Checked.GetHashCode().ToString());
+            sd1.UpdateParameters.Add("ID", id.Trim());
             int count = 0;
             try
             {
-                count = a.Update();
+                count = sd1.Update();
             }
             catch
             {

@@ -134,16 +134,16 @@ public partial class admin_newclass : System.Web.UI.Page
             int recordcount5 = dt5.Rows.Count;
             if (recordcount5 == 0)
             {
-                SqlDataSource iblm = new SqlDataSource();
-                iblm.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+                SqlDataSource sd1 = new SqlDataSource();
+                sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
 
-                iblm.DeleteCommand = "Delete from new_class where ID=@ID";
-                iblm.DeleteParameters.Add("ID", dateid);
+                sd1.DeleteCommand = "Delete from new_class where ID=@ID";
+                sd1.DeleteParameters.Add("ID", dateid);
                 int rows5 = 0;
                 //执行sql
                 try
                 {
-                    rows5 = iblm.Delete();
+                    rows5 = sd1.Delete();
                 }
                 catch
                 {

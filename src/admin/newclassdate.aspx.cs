@@ -97,15 +97,15 @@ public partial class admin_newclassdate : System.Web.UI.Page
         {
             if (callrequset("ation") == "add")
             {
-                SqlDataSource a = new SqlDataSource();
-                a.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
-                a.InsertCommand = "Insert into new_class(class,class1) values (@class,@class1)";
-                a.InsertParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%20", "").Trim());
-                a.InsertParameters.Add("class1", classid.Text);
+                SqlDataSource sd1 = new SqlDataSource();
+                sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+                sd1.InsertCommand = "Insert into new_class(class,class1) values (@class,@class1)";
+                sd1.InsertParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%20", "").Trim());
+                sd1.InsertParameters.Add("class1", classid.Text);
                 int count = 0;
                 try
                 {
-                    count = a.Insert();
+                    count = sd1.Insert();
                 }
                 catch
                 {
@@ -124,16 +124,16 @@ public partial class admin_newclassdate : System.Web.UI.Page
             }
             if (callrequset("ation") == "edit")
             {
-                SqlDataSource a = new SqlDataSource();
-                a.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
-                a.UpdateCommand = "Update [new_class] set class=@class  where ID=@ID";
-                a.UpdateParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%", "").Trim());
-                a.UpdateParameters.Add("ID", classid.Text);
+                SqlDataSource sd1 = new SqlDataSource();
+                sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+                sd1.UpdateCommand = "Update [new_class] set class=@class  where ID=@ID";
+                sd1.UpdateParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%", "").Trim());
+                sd1.UpdateParameters.Add("ID", classid.Text);
 
                 int count = 0;
                 try
                 {
-                    count = a.Update();
+                    count = sd1.Update();
                 }
                 catch
                 {
@@ -151,15 +151,15 @@ public partial class admin_newclassdate : System.Web.UI.Page
             }
             if (callrequset("ation") == "del")
             {
-                SqlDataSource a = new SqlDataSource();
-                a.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
-                a.DeleteCommand = "Delete from new_class where ID=@ID";
-                a.DeleteParameters.Add("ID", classid.Text);
+                SqlDataSource sd1 = new SqlDataSource();
+                sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+                sd1.DeleteCommand = "Delete from new_class where ID=@ID";
+                sd1.DeleteParameters.Add("ID", classid.Text);
 
                 int count = 0;
                 try
                 {
-                    count = a.Delete();
+                    count = sd1.Delete();
                 }
                 catch
                 {

@@ -55,8 +55,8 @@ public partial class help_about : System.Web.UI.Page
             tiaojian1 = "gsjj";
         }
         System.Data.DataTable dt = news1.readdt1("select top 1  * from help_1 where 1=1 and biaoshi='" + tiaojian1 + "' ", "help_1");
-        int dt1 = dt.Rows.Count;
-        if (dt1 > 0)
+        int dtcount = dt.Rows.Count;
+        if (dtcount > 0)
         {
             quangju = news1.readjbxx(" - " + dt.Rows[0]["title1"].ToString(), "help/top.html");
             classlist = news1.readjbxx(dt.Rows[0]["title1"].ToString(), "help/viewshow.html");

@@ -60,18 +60,18 @@ public partial class news_pagelist : System.Web.UI.Page
     {
         string str;
         str = "";
-        int xh;
+        int pagecount;
         //判断页数，共有多少页
-        xh = 1;
+        pagecount = 1;
         if (count % pagesize == 0)
         {
-            xh = count / pagesize;
+            pagecount = count / pagesize;
         }
         else
         {
-            xh = (count / pagesize) + 1;
+            pagecount = (count / pagesize) + 1;
         }
-        if (xh > 1 && page > 1)
+        if (pagecount > 1 && page > 1)
         {
             str = str + "<a href=" + filename + "?page=1&" + xcid + ">首 页</a>&nbsp;&nbsp;";
             str = str + "<a href=" + filename + "?page=" + (page - 1) + "&" + xcid + ">上一页</a>&nbsp;&nbsp;";
@@ -81,10 +81,10 @@ public partial class news_pagelist : System.Web.UI.Page
             str = str + "首 页&nbsp;&nbsp;";
             str = str + "上一页&nbsp;&nbsp;";
         }
-        if (xh > 1 && page < xh)
+        if (pagecount > 1 && page < pagecount)
         {
             str = str + "<a href=" + filename + "?page=" + (page + 1) + "&" + xcid + ">下一页</a>&nbsp;&nbsp;";
-            str = str + "<a href=" + filename + "?page=" + xh + "&" + xcid + ">末 页</a>&nbsp;&nbsp;";
+            str = str + "<a href=" + filename + "?page=" + pagecount + "&" + xcid + ">末 页</a>&nbsp;&nbsp;";
         }
         else
         {

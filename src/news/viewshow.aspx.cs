@@ -74,18 +74,18 @@ public partial class news_viewshow : System.Web.UI.Page
     {
         string str;
         str = "";
-        int xh;
+        int pagecount;
         //判断页数，共有多少页
-        xh = 1;
+        pagecount = 1;
         if (count % pagesize == 0)
         {
-            xh = count / pagesize;
+            pagecount = count / pagesize;
         }
         else
         {
-            xh = (count / pagesize) + 1;
+            pagecount = (count / pagesize) + 1;
         }
-        if (xh > 1 && page > 1)
+        if (pagecount > 1 && page > 1)
         {
             str = str + "<a href=" + filename + "?xcid=" + xcid + "&page=1>首 页</a>&nbsp;&nbsp;";
             str = str + "<a href=" + filename + "?xcid=" + xcid + "&page=" + (page - 1) + ">上一页</a>&nbsp;&nbsp;";
@@ -95,10 +95,10 @@ public partial class news_viewshow : System.Web.UI.Page
             str = str + "首 页&nbsp;&nbsp;";
             str = str + "上一页&nbsp;&nbsp;";
         }
-        if (xh > 1 && page < xh)
+        if (pagecount > 1 && page < pagecount)
         {
             str = str + "<a href=" + filename + "?xcid=" + xcid + "&page=" + (page + 1) + ">下一页</a>&nbsp;&nbsp;";
-            str = str + "<a href=" + filename + "?xcid=" + xcid + "&page=" + xh + ">末 页</a>&nbsp;&nbsp;";
+            str = str + "<a href=" + filename + "?xcid=" + xcid + "&page=" + pagecount + ">末 页</a>&nbsp;&nbsp;";
         }
         else
         {
@@ -146,16 +146,16 @@ public partial class news_viewshow : System.Web.UI.Page
         }
         else
         {
-            DataTable dv = news1.readdt1("select * from article where id=" + idcate + "", "article");
+            DataTable dt = news1.readdt1("select * from article where id=" + idcate + "", "article");
 
-            if (dv.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
-                viewhtml = viewhtml.Replace("{$newstitle}", dv.Rows[0]["titlenew"].ToString());
-                viewhtml = viewhtml.Replace("{$newspic}", dv.Rows[0]["pic"].ToString());
-                viewhtml = viewhtml.Replace("{$newsconcent}", dv.Rows[0]["nr"].ToString());
-                viewhtml = viewhtml.Replace("{$newszuozhe}", dv.Rows[0]["zuozhe"].ToString());
-                viewhtml = viewhtml.Replace("{$newshot}", dv.Rows[0]["hot"].ToString());
-                viewhtml = viewhtml.Replace("{$newsdate}", dv.Rows[0]["date1"].ToString());
+                viewhtml = viewhtml.Replace("{$newstitle}", dt.Rows[0]["titlenew"].ToString());
+                viewhtml = viewhtml.Replace("{$newspic}", dt.Rows[0]["pic"].ToString());
+                viewhtml = viewhtml.Replace("{$newsconcent}", dt.Rows[0]["nr"].ToString());
+                viewhtml = viewhtml.Replace("{$newszuozhe}", dt.Rows[0]["zuozhe"].ToString());
+                viewhtml = viewhtml.Replace("{$newshot}", dt.Rows[0]["hot"].ToString());
+                viewhtml = viewhtml.Replace("{$newsdate}", dt.Rows[0]["date1"].ToString());
 
 
 
@@ -174,17 +174,17 @@ public partial class news_viewshow : System.Web.UI.Page
             sd1.UpdateCommand = "Update [article] set hot=hot+1  where ID=@ID";
             sd1.UpdateParameters.Add("ID", callrequset("id").Trim());
 
-            int w1;
-            w1 = 0;
+            int rows;
+            rows = 0;
             try
             {
-                w1 = sd1.Update();
+                rows = sd1.Update();
 
             }
             catch
             {
             }
-            if (w1 == 0)
+            if (rows == 0)
             {
                 Response.Write("<script language=javascript>alert('更新失败！')</script>");
             }

@@ -156,17 +156,17 @@ public partial class product_viewpro : System.Web.UI.Page
         else
         {
             //刷新点击次数
-            SqlDataSource sqldsxw = new System.Web.UI.WebControls.SqlDataSource();
-            sqldsxw.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
-            sqldsxw.UpdateCommand = "Update [webpage_pro] set hot=hot+1  where ID=@ID";
-            sqldsxw.UpdateParameters.Add("ID", id.Trim());
-            int sd = 0;
+            SqlDataSource sd1 = new System.Web.UI.WebControls.SqlDataSource();
+            sd1.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ToString();
+            sd1.UpdateCommand = "Update [webpage_pro] set hot=hot+1  where ID=@ID";
+            sd1.UpdateParameters.Add("ID", id.Trim());
+            int rows = 0;
             try
             {
-                sd = sqldsxw.Update();
+                rows = sd1.Update();
             }
             catch { }
-            if (sd == 0)
+            if (rows == 0)
             {
                 Response.Write("<script language=javascript>alert('更新失败！')</script>");
             }

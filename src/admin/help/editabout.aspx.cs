@@ -55,15 +55,15 @@ public partial class admin_help_editabout : System.Web.UI.Page
         {
             if (!IsPostBack)
             {
-                string sCookies1 = callrequset("bs");
-                if (sCookies1.Length > 20)
+                string bs = callrequset("bs");
+                if (bs.Length > 20)
                 {
-                    sCookies1 = "0";
+                    bs = "0";
                 }
                 else
                 {
                     //选定记录 id,classid,title1 根据传递过来的条件查找数据
-                    string sql = "SELECT id,title1,nr,pic,jianjie,biaoshi,xiangmu FROM [help_1] WHERE  id = " + "'" + sCookies1.Replace("'", "''") + "' ";
+                    string sql = "SELECT id,title1,nr,pic,jianjie,biaoshi,xiangmu FROM [help_1] WHERE  id = " + "'" + bs.Replace("'", "''") + "' ";
                     System.Data.DataTable dt = news1.readdt1(sql, "help_1");
                     int dtCount = dt.Rows.Count;
                     for (int j = 0; j < dtCount; j++)
@@ -83,10 +83,10 @@ public partial class admin_help_editabout : System.Web.UI.Page
     protected void Button2_Click(object sender, EventArgs e)
     {
         //成功编辑标题时更新该记录
-        string sCookies1 = callrequset("bs");
-        if (sCookies1.Length > 20)
+        string bs = callrequset("bs");
+        if (bs.Length > 20)
         {
-            sCookies1 = "0";
+            bs = "0";
         }
         else
         {
@@ -99,7 +99,7 @@ public partial class admin_help_editabout : System.Web.UI.Page
             SqlDataSource1.UpdateParameters.Add("xiangmu", this.xiangmu.Text);
             SqlDataSource1.UpdateParameters.Add("nr", this.Content.Value.Trim());
             SqlDataSource1.UpdateParameters.Add("jianjie", this.Content2.Value.Trim());
-            SqlDataSource1.UpdateParameters.Add("id", sCookies1.Trim());
+            SqlDataSource1.UpdateParameters.Add("id", bs.Trim());
             int Count = 0;
             try
             {

@@ -199,10 +199,10 @@ else
                 System.DateTime time = DateTime.Now;
                 Random ran = new Random(time.Millisecond);
 
-                int qnstr = ran.Next(1, 999);
-                qnstr = qnstr + 1000;
+                int randnum = ran.Next(1, 999);
+                randnum = randnum + 1000;
                 time = System.DateTime.Now;
-                fileName = time.ToString("yyyyMMddHHmmss") + qnstr.ToString() + "." + fileType.ToString();
+                fileName = time.ToString("yyyyMMddHHmmss") + randnum.ToString() + "." + fileType.ToString();
 
                 FileUpload1.SaveAs(Server.MapPath("/upfile/pro") + "/" + fileName);
 

@@ -111,16 +111,16 @@ public partial class admin_product_editproclass : System.Web.UI.Page
                 sd1.InsertParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%20", "").Trim());
                 sd1.InsertParameters.Add("classid1", classid.Text);
                 sd1.InsertParameters.Add("classid2", classid.Text);
-                int w1;
-                w1 = 0;
+                int rows;
+                rows = 0;
                 try
                 {
-                    w1 = sd1.Insert();
+                    rows = sd1.Insert();
                 }
                 catch
                 {
                 }
-                if (w1 == 0)
+                if (rows == 0)
                 {
                     Response.Write("<script language=javascript>alert('添加失败！')</script>");
                 }
@@ -137,16 +137,16 @@ public partial class admin_product_editproclass : System.Web.UI.Page
                 sd1.UpdateCommand = "Update [webpage_proclass] set class=@class  where ID=@ID";
                 sd1.UpdateParameters.Add("class", classname1.Text.Replace("'", "‘").Replace("src", "s　r　c").Replace("%", "").Trim());
                 sd1.UpdateParameters.Add("ID", classid.Text);
-                int w1;
-                w1 = 0;
+                int rows;
+                rows = 0;
                 try
                 {
-                    w1 = sd1.Update();
+                    rows = sd1.Update();
                 }
                 catch
                 {
                 }
-                if (w1 == 0)
+                if (rows == 0)
                 {
                     Response.Write("<script language=javascript>alert('更新失败！')</script>");
                 }
@@ -161,16 +161,16 @@ public partial class admin_product_editproclass : System.Web.UI.Page
                 sd1.ConnectionString = ConfigurationManager.ConnectionStrings["connectionString"].ToString();
                 sd1.DeleteCommand = "Delete from webpage_proclass where ID=@ID";
                 sd1.DeleteParameters.Add("ID", classid.Text);
-                int w1;
-                w1 = 0;
+                int rows;
+                rows = 0;
                 try
                 {
-                    w1 = sd1.Delete();
+                    rows = sd1.Delete();
                 }
                 catch
                 {
                 }
-                if (w1 == 0)
+                if (rows == 0)
                 {
                     Response.Write("<script language=javascript>alert('删除失败！');</script>");
                 }

@@ -47,15 +47,15 @@ public partial class admin_product_prolist : System.Web.UI.Page
         string classid2 = callrequset("classid2");
         //------
         string keystr = keywords.Text;
-        string sssla = seclist.SelectedValue;
+        string secfield = seclist.SelectedValue;
         string whstr = "";
         if (keystr.Trim() != "")
         {
-            if (sssla.Trim() == "1")
+            if (secfield.Trim() == "1")
             {
                 whstr = " and proname like '%' + @keystr + '%'";
             }
-            if (sssla.Trim() == "2")
+            if (secfield.Trim() == "2")
             {
                 whstr = whstr + " and miaoshu like '%' + @keystr + '%'";
             }
