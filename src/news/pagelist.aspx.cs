@@ -294,7 +294,7 @@ public partial class news_pagelist : System.Web.UI.Page
         Response.Write(quangju + "<br>");
         quangju = null;
     }
-    private string newlist1(string classid002, string id)
+    private string newlist1(string classid, string id)
     {
 
         string bigid;
@@ -306,11 +306,11 @@ public partial class news_pagelist : System.Web.UI.Page
         //获取大栏目的ID
         string strsql;
         strsql = "";
-        if (classid002 != "" && classid002 != "0")
+        if (classid != "" && classid != "0")
         {
-            string classid01;
-            classid01 = " where id=" + classid002.Replace(" ", "").Trim() + " and class1=" + id.ToString();
-            strsql = string.Format(@"select top 20 id,class,class1,pic from new_class " + classid01.ToString() + "  ORDER BY id ASC");
+            string tiaojian;
+            tiaojian = " where id=" + classid.Replace(" ", "").Trim() + " and class1=" + id.ToString();
+            strsql = string.Format(@"select top 20 id,class,class1,pic from new_class " + tiaojian.ToString() + "  ORDER BY id ASC");
         }
         else
         {
@@ -320,16 +320,16 @@ public partial class news_pagelist : System.Web.UI.Page
 
         }
 
-        SqlDataAdapter a = new SqlDataAdapter(strsql, conStr);
+        SqlDataAdapter sda = new SqlDataAdapter(strsql, conStr);
         DataSet ds = new DataSet();
-        a.Fill(ds, "new_class");
-        DataTable zb01 = ds.Tables["new_class"];
+        sda.Fill(ds, "new_class");
+        DataTable dt = ds.Tables["new_class"];
 
 
         //读取总记录数
 
         int sumcount;
-        sumcount = zb01.Rows.Count;
+        sumcount = dt.Rows.Count;
 
         int xh;
         xh = 0;
@@ -358,15 +358,15 @@ public partial class news_pagelist : System.Web.UI.Page
             //开始加载另一个class子类的标题函数
 
             System.Text.StringBuilder wzhtml1 = new System.Text.StringBuilder("");
-            wzhtml1.Append("<LI class=lanmu_nav_menu_list id=Nav_menulist_" + zb01.Rows[xh]["id"].ToString() + ">");
-            wzhtml1.Append(" <A class=lanmu_nav_menu_href href=\"pagelist.aspx?classid=" + zb01.Rows[xh]["id"].ToString() +
-                "&pic=" + zb01.Rows[xh]["pic"].ToString() +
-                "&ncid=" + zb01.Rows[xh]["id"].ToString() + "&bigid=" + bigid + "\" target=_self>" +
-                zb01.Rows[xh]["class"].ToString() +
+            wzhtml1.Append("<LI class=lanmu_nav_menu_list id=Nav_menulist_" + dt.Rows[xh]["id"].ToString() + ">");
+            wzhtml1.Append(" <A class=lanmu_nav_menu_href href=\"pagelist.aspx?classid=" + dt.Rows[xh]["id"].ToString() +
+                "&pic=" + dt.Rows[xh]["pic"].ToString() +
+                "&ncid=" + dt.Rows[xh]["id"].ToString() + "&bigid=" + bigid + "\" target=_self>" +
+                dt.Rows[xh]["class"].ToString() +
                 "</a>");
 
 
-            wzhtml1.Append(" <UL id=Nav_submenu_" + zb01.Rows[xh]["id"].ToString() + " style=\"DISPLAY: none\"></UL>");
+            wzhtml1.Append(" <UL id=Nav_submenu_" + dt.Rows[xh]["id"].ToString() + " style=\"DISPLAY: none\"></UL>");
 
             strlist1 = strlist1 + wzhtml1.ToString();
 

@@ -168,57 +168,57 @@ public partial class product_prolist : System.Web.UI.Page
         Response.Write(quangju + pagelist + bottom);
     }
 
-    private string proclass(string classid002, int id)
+    private string proclass(string classid, int id)
     {
-        string showtable1 = "";
-        string tabl012 = "";
-        string caozuo01 = "";
-        if (classid002 != "" && classid002 != "0")
+        string sql = "";
+        string classlist = "";
+        string tiaojian = "";
+        if (classid != "" && classid != "0")
         {
             //不是顶级类别
-            caozuo01 = " where id=" + classid002.Replace(" ", "").Trim() + " and classid1=" + id.ToString() + "";
-            showtable1 = string.Format("select top 20 id,class,classid1,pic from webpage_proclass " + caozuo01 + "  ORDER BY id ASC", "webpage_proclass");
+            tiaojian = " where id=" + classid.Replace(" ", "").Trim() + " and classid1=" + id.ToString() + "";
+            sql = string.Format("select top 20 id,class,classid1,pic from webpage_proclass " + tiaojian + "  ORDER BY id ASC", "webpage_proclass");
         }
         else
         {
             //是顶级类别
-            showtable1 = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
+            sql = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
         }
 
-        SqlDataAdapter myCommand1 = new SqlDataAdapter(showtable1, conStr);
+        SqlDataAdapter sda = new SqlDataAdapter(sql, conStr);
         DataSet ds = new DataSet();
-        myCommand1.Fill(ds, "webpage_proclass");
-        DataTable bb1 = ds.Tables["webpage_proclass"];
-        int counts = bb1.Rows.Count;
+        sda.Fill(ds, "webpage_proclass");
+        DataTable dt = ds.Tables["webpage_proclass"];
+        int counts = dt.Rows.Count;
         for (int i = 0; i < counts; i++)
         {
             string text1 = news1.readjbxx("", "product/class_1.html");
-            tabl012 += text1.Replace("{$class_1_big_id}", bb1.Rows[i]["id"].ToString());
-            tabl012 = tabl012.Replace("{$class_1_big_pic}", bb1.Rows[i]["pic"].ToString());
-            tabl012 = tabl012.Replace("{$class_1_big}", bb1.Rows[i]["class"].ToString());
-            tabl012 = tabl012.Replace("{$list_i}", i.ToString());
-            tabl012 = tabl012.Replace("{$class_1_2}", proclass1(bb1.Rows[i]["id"].ToString()));//小分类
+            classlist += text1.Replace("{$class_1_big_id}", dt.Rows[i]["id"].ToString());
+            classlist = classlist.Replace("{$class_1_big_pic}", dt.Rows[i]["pic"].ToString());
+            classlist = classlist.Replace("{$class_1_big}", dt.Rows[i]["class"].ToString());
+            classlist = classlist.Replace("{$list_i}", i.ToString());
+            classlist = classlist.Replace("{$class_1_2}", proclass1(dt.Rows[i]["id"].ToString()));//小分类
 
         }
-        return tabl012.ToString();
+        return classlist.ToString();
     }
     private string proclass1(string id)
     {
-        string tabl0121 = "";
-        string showtable1 = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
-        SqlDataAdapter myCommand1 = new SqlDataAdapter(showtable1, conStr);
+        string subclasslist = "";
+        string sql = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
+        SqlDataAdapter sda = new SqlDataAdapter(sql, conStr);
         DataSet ds = new DataSet();
-        myCommand1.Fill(ds, "webpage_proclass");
-        DataTable bb1 = ds.Tables["webpage_proclass"];
-        int counts = bb1.Rows.Count;
+        sda.Fill(ds, "webpage_proclass");
+        DataTable dt = ds.Tables["webpage_proclass"];
+        int counts = dt.Rows.Count;
         for (int i = 0; i < counts; i++)
         {
             string text1 = news1.readjbxx("", "product/class_1_2.html");
-            tabl0121 += text1.Replace("{$classid1}", bb1.Rows[i]["id"].ToString());
-            tabl0121 = tabl0121.Replace("{$pic}", bb1.Rows[i]["pic"].ToString());
-            tabl0121 = tabl0121.Replace("{$class}", bb1.Rows[i]["class"].ToString());
+            subclasslist += text1.Replace("{$classid1}", dt.Rows[i]["id"].ToString());
+            subclasslist = subclasslist.Replace("{$pic}", dt.Rows[i]["pic"].ToString());
+            subclasslist = subclasslist.Replace("{$class}", dt.Rows[i]["class"].ToString());
         }
-        return tabl0121.ToString();
+        return subclasslist.ToString();
     }
     //产品图片列表
     private string listpropic(int pconut)
@@ -244,41 +244,41 @@ public partial class product_prolist : System.Web.UI.Page
         }
         DataTable dt = news1.readdt1("select id,classid1,classid2,proname,proguige,projiage,pro_pic,Nkey,miaoshu,Content,Content1,hot,ordername,userid,tuijian,shenghe,titlecolor,shiping from webpage_pro where shenghe=1 " + classid + "", "webpage_pro");
         int count = dt.Rows.Count;
-        int a01 = 0;
+        int xh = 0;
         string listpic = "";
-        int shang = 1;
+        int pagenow = 1;
         if (IsNumeric(callrequset("page")))
         {
-            shang = Convert.ToInt32(callrequset("page"));
+            pagenow = Convert.ToInt32(callrequset("page"));
         }
-        if (shang < 1) { shang = 1; }
-        a01 = shang * pconut - pconut;
-        int over = a01 + pconut;
+        if (pagenow < 1) { pagenow = 1; }
+        xh = pagenow * pconut - pconut;
+        int over = xh + pconut;
         if (count < over)
         {
             over = count;
         }
 
-        for (; a01 < over; a01++)
+        for (; xh < over; xh++)
         {
             string listpic0 = news1.readjbxx(" - 产品信息", "product/listpic.html");
-            listpic += listpic0.Replace("{$id}", dt.Rows[a01]["id"].ToString());
-            listpic = listpic.Replace("{$pic}", dt.Rows[a01]["pro_pic"].ToString());
-            listpic = listpic.Replace("{$proname}", dt.Rows[a01]["proname"].ToString());
-            listpic = listpic.Replace("{$projiage}", dt.Rows[a01]["projiage"].ToString());
-            listpic = listpic.Replace("{$shuming}", dt.Rows[a01]["hot"].ToString());
+            listpic += listpic0.Replace("{$id}", dt.Rows[xh]["id"].ToString());
+            listpic = listpic.Replace("{$pic}", dt.Rows[xh]["pro_pic"].ToString());
+            listpic = listpic.Replace("{$proname}", dt.Rows[xh]["proname"].ToString());
+            listpic = listpic.Replace("{$projiage}", dt.Rows[xh]["projiage"].ToString());
+            listpic = listpic.Replace("{$shuming}", dt.Rows[xh]["hot"].ToString());
 
 
         }
         string page1 = "";
         string showpage = "<!-- 翻页开始--><table width=\"100%\" border=\"0\" cellspacing=\"0\" cellpadding=\"0\"><tr><td align=\"center\">";
-        string c001 = callrequset("page"); if (IsNumeric(c001) == false) { c001 = "1"; }
-        int page002 = Convert.ToInt32(c001);
-        if (page002 > 0)
+        string pagestr = callrequset("page"); if (IsNumeric(pagestr) == false) { pagestr = "1"; }
+        int curpage = Convert.ToInt32(pagestr);
+        if (curpage > 0)
         {
             string filename = "prolist.aspx";
             int counts = dt.Rows.Count;
-            int page = page002;
+            int page = curpage;
             int pagesize = pconut;
             string xcid = "&pic=" + HttpUtility.UrlEncode(callrequset("pic")) + "&classid1=" + HttpUtility.UrlEncode(classid1) + "&classid2=" + HttpUtility.UrlEncode(classid2);
             page1 = callpage(filename, counts, page, pagesize, xcid);

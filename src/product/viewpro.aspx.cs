@@ -223,56 +223,56 @@ public partial class product_viewpro : System.Web.UI.Page
         }
     }
 
-    private string proclass(string classid002, int id)
+    private string proclass(string classid, int id)
     {
-        string showtable1 = "";
-        string tabl012 = "";
-        string caozuo01 = "";
-        if (classid002 != "" && classid002 != "0")
+        string sql = "";
+        string classlist = "";
+        string tiaojian = "";
+        if (classid != "" && classid != "0")
         {
             //不是顶级类别
-            caozuo01 = " where id=" + classid002.Replace(" ", "").Trim() + " and classid1=" + id.ToString() + "";
-            showtable1 = string.Format("select top 20 id,class,classid1,pic from webpage_proclass " + caozuo01 + "  ORDER BY id ASC", "webpage_proclass");
+            tiaojian = " where id=" + classid.Replace(" ", "").Trim() + " and classid1=" + id.ToString() + "";
+            sql = string.Format("select top 20 id,class,classid1,pic from webpage_proclass " + tiaojian + "  ORDER BY id ASC", "webpage_proclass");
         }
         else
         {
             //是顶级类别
-            showtable1 = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
+            sql = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
         }
 
-        SqlDataAdapter myCommand1 = new SqlDataAdapter(showtable1, conStr);
+        SqlDataAdapter sda = new SqlDataAdapter(sql, conStr);
         DataSet ds = new DataSet();
-        myCommand1.Fill(ds, "webpage_proclass");
-        DataTable bb1 = ds.Tables["webpage_proclass"];
-        int counts = bb1.Rows.Count;
+        sda.Fill(ds, "webpage_proclass");
+        DataTable dt = ds.Tables["webpage_proclass"];
+        int counts = dt.Rows.Count;
         for (int i = 0; i < counts; i++)
         {
             string text1 = news1.readjbxx("", "product/class_1.html");
-            tabl012 += text1.Replace("{$class_1_big_id}", bb1.Rows[i]["id"].ToString());
-            tabl012 = tabl012.Replace("{$class_1_big_pic}", bb1.Rows[i]["pic"].ToString());
-            tabl012 = tabl012.Replace("{$class_1_big}", bb1.Rows[i]["class"].ToString());
-            tabl012 = tabl012.Replace("{$list_i}", i.ToString());
-            tabl012 = tabl012.Replace("{$class_1_2}", proclass1(bb1.Rows[i]["id"].ToString()));//小分类
+            classlist += text1.Replace("{$class_1_big_id}", dt.Rows[i]["id"].ToString());
+            classlist = classlist.Replace("{$class_1_big_pic}", dt.Rows[i]["pic"].ToString());
+            classlist = classlist.Replace("{$class_1_big}", dt.Rows[i]["class"].ToString());
+            classlist = classlist.Replace("{$list_i}", i.ToString());
+            classlist = classlist.Replace("{$class_1_2}", proclass1(dt.Rows[i]["id"].ToString()));//小分类
 
         }
-        return tabl012.ToString();
+        return classlist.ToString();
     }
     private string proclass1(string id)
     {
-        string tabl0121 = "";
-        string showtable1 = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
-        SqlDataAdapter myCommand1 = new SqlDataAdapter(showtable1, conStr);
+        string subclasslist = "";
+        string sql = string.Format("select top 20  id,class,classid1,pic from webpage_proclass where classid1=" + id.ToString() + " ORDER BY id ASC", "webpage_proclass");
+        SqlDataAdapter sda = new SqlDataAdapter(sql, conStr);
         DataSet ds = new DataSet();
-        myCommand1.Fill(ds, "webpage_proclass");
-        DataTable bb1 = ds.Tables["webpage_proclass"];
-        int counts = bb1.Rows.Count;
+        sda.Fill(ds, "webpage_proclass");
+        DataTable dt = ds.Tables["webpage_proclass"];
+        int counts = dt.Rows.Count;
         for (int i = 0; i < counts; i++)
         {
             string text1 = news1.readjbxx("", "product/class_1_2.html");
-            tabl0121 += text1.Replace("{$classid1}", bb1.Rows[i]["id"].ToString());
-            tabl0121 = tabl0121.Replace("{$pic}", bb1.Rows[i]["pic"].ToString());
-            tabl0121 = tabl0121.Replace("{$class}", bb1.Rows[i]["class"].ToString());
+            subclasslist += text1.Replace("{$classid1}", dt.Rows[i]["id"].ToString());
+            subclasslist = subclasslist.Replace("{$pic}", dt.Rows[i]["pic"].ToString());
+            subclasslist = subclasslist.Replace("{$class}", dt.Rows[i]["class"].ToString());
         }
-        return tabl0121.ToString();
+        return subclasslist.ToString();
     }
 }
